@@ -1,0 +1,6 @@
+/*
+ * The dash mode's scenario: the local match of Scenary.
+ */
+public class DashScenary : Scenary
+{
+}
