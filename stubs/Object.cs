@@ -285,7 +285,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             List<MonoBehaviour> behaviours = GameObject.all.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
             Func<MonoBehaviour, bool> live = b => b && b.enabled && b.gameObject.activeInHierarchy;
-            foreach (MonoBehaviour b in behaviours.ToList()) if (live(b) && !b.started) { b.started = true; b.Send("Start"); }
+            foreach (MonoBehaviour b in behaviours) if (live(b) && !b.started) { b.started = true; b.Send("Start"); }
             foreach (MonoBehaviour b in behaviours) if (live(b)) b.Send("Update");
             foreach (MonoBehaviour b in behaviours) if (b && b.gameObject.activeInHierarchy) b.ResumeCoroutines();
             foreach (MonoBehaviour b in behaviours) if (live(b)) b.Send("OnGUI");
