@@ -101,10 +101,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random();
+        internal static System.Random generator = new System.Random();
 
         /// <summary>The upper bound is excluded.</summary>
-        public static int Range(int min, int max) { return _random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
+        public static int Range(int min, int max) { return generator.Next(min, max); }
+        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
     }
 }

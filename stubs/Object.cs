@@ -295,9 +295,13 @@ namespace UnityEngine
             GUILayout.clicked = null;
         }
 
-        /// <summary>Clears the scene, the clock and the input, as for a fresh start.</summary>
+        /// <summary>
+        /// Clears the scene, the clock and the input, as for a fresh start, and seeds Random with 0,
+        /// so that a run after it replays the same for the same input.
+        /// </summary>
         public static void Reset()
         {
+            Random.generator = new System.Random(0);
             GameObject.all.ToList().ForEach(g => g.Kill());
             pending.Clear();
             Time.time = 0f;
