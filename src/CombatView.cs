@@ -155,6 +155,7 @@ public class CombatView
     private static int[] GetShares(List<Player> players)
     {
         float[] areas = players.Select(p => p.land.GetVertexes().Sum(Utils.GetArea)).ToArray();
-        return areas.Select(a => (int)System.Math.Round(100f * a / areas.Sum())).ToArray();
+        float sand = areas.Sum();
+        return areas.Select(a => (int)System.Math.Round(100f * a / sand)).ToArray();
     }
 }
