@@ -3,9 +3,9 @@
 /// this transform, plus one reusable range flare and one wind flare. DrawPoly stores the current
 /// polygon set in shared fields, and DrawLine then reads them to split each edge wherever it moves
 /// onto or off the land edge, coloring each piece to match. Objects are later found only by their
-/// GameObject name, so deleting and hiding match names such as "Point" plus the land index,
-/// "Outline" and "CutLine". Outline dots are recycled: hidden dots go into a pool that AddPoint
-/// drains before it instantiates new ones.
+/// GameObject name, so deleting and hiding match names such as "Point" plus the land index and
+/// "Outline"; a cut mark keeps its own pieces. Outline dots are recycled: hidden dots go into a
+/// pool that AddPoint drains before it instantiates new ones.
 /// </summary>
 public class SandDrawing : UnityEngine.MonoBehaviour
 {
@@ -99,14 +99,14 @@ public class SandDrawing : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivates instead of destroying and pushes each match into the pool; the dots keep their
-    /// name and parent while they wait.
+    /// Deactivates instead of destroying and pushes each active match into the pool; the dots keep
+    /// their name and parent while they wait.
     /// </summary>
     private void HideWithName(string pointName)
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            if (transform.GetChild(i).name == pointName)
+            if (transform.GetChild(i).name == pointName && transform.GetChild(i).gameObject.activeSelf)
             {
                 transform.GetChild(i).gameObject.SetActive(false);
                 pointsHash.Add(transform.GetChild(i).gameObject);
@@ -136,21 +136,28 @@ public class SandDrawing : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Expects at least two points in line. The mark is green on success and red otherwise, and it
-    /// is removed one second later.
+    /// Expects at least two points in line. The mark is green on success and red otherwise, and
+    /// its pieces (none, one or several) are removed one second later.
     /// </summary>
     public void AddCutLine(UnityEngine.Vector3[] line, bool success)
     {
+        int first = transform.childCount;
         DrawLine(line[0], line[1], "CutLine", success ? UnityEngine.Color.green : UnityEngine.Color.red);
-        StartCoroutine(HideCutLine());
+        System.Collections.Generic.List<UnityEngine.GameObject> pieces = new System.Collections.Generic.List<UnityEngine.GameObject>();
+        for (int i = first; i < transform.childCount; i++)
+        {
+            pieces.Add(transform.GetChild(i).gameObject);
+        }
+        StartCoroutine(HideCutLine(pieces));
     }
 
-    private System.Collections.IEnumerator HideCutLine()
+    private System.Collections.IEnumerator HideCutLine(System.Collections.Generic.List<UnityEngine.GameObject> pieces)
     {
         yield return new UnityEngine.WaitForSeconds(1f);
-        // Find returns the first child named "CutLine", so when marks overlap each coroutine
-        // removes the oldest one still present.
-        UnityEngine.Object.DestroyImmediate(transform.Find("CutLine").gameObject);
+        foreach (UnityEngine.GameObject piece in pieces)
+        {
+            UnityEngine.Object.DestroyImmediate(piece);
+        }
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ public class Scenary : UnityEngine.MonoBehaviour
         }
 
         _players[_currentPlayer].knifeThrow.windDir = _transfer.GetRandomWindDir();
-        _view.SelectPlayer(_players[_currentPlayer], true);
+        _view.SelectPlayer(_players[_currentPlayer], _currentPlayer == _transfer.humanIndex);
 
         _view.Init(_players, _transfer.humanIndex, _transfer.throwTime, OnSay, false);
 

@@ -145,9 +145,10 @@ public class SkinnedCollisionHelper
         collisionMesh.uv = skinnedMeshRenderer.sharedMesh.uv;
         collisionMesh.triangles = skinnedMeshRenderer.sharedMesh.triangles;
         collisionMesh.RecalculateBounds();
-        // A new Mesh is built on every update.
+        // A new Mesh is built on every update, and the one it replaces is destroyed.
         collisionMesh.MarkDynamic();
 
+        if (meshCollider.sharedMesh != null) Object.Destroy(meshCollider.sharedMesh);
         meshCollider.sharedMesh = collisionMesh;
     }
 }

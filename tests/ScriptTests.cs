@@ -45,8 +45,11 @@ public class ScriptTests
 
         sand.DrawOutline(land, 0.5f, true);
         Assert.NotEmpty(Children(sand, "Outline"));
-        sand.AddCutLine(new[] { new Vector3(0.2f, 0f, 0f), new Vector3(0.2f, 0f, 1f) }, true);
+        int dots = Children(sand, "Outline").Count;
+        sand.AddCutLine(new[] { new Vector3(-0.5f, 0f, 0f), new Vector3(2.5f, 0f, 0f) }, true);
+        Assert.Equal(3, Children(sand, "CutLine").Count);
         Assert.True(Children(sand, "CutLine").All(p => p.GetComponent<SpriteRenderer>().color == Color.green));
+        sand.AddCutLine(new[] { Vector3.zero, new Vector3(0.01f, 0f, 0f) }, false);
         sand.AddRangeFlare(Vector3.one, Vector3.one);
         sand.AddWindFlare(Vector3.one, 0f, Vector3.zero);
         Assert.Single(Children(sand, "RangeFlare"));
@@ -57,6 +60,12 @@ public class ScriptTests
         Assert.Empty(Children(sand, "CutLine"));
         Assert.Empty(Children(sand, "RangeFlare"));
         Assert.True(Children(sand, "Outline").All(p => !p.gameObject.activeSelf));
+
+        // Hidden twice, the dots are pooled once: two redraws show two full rings of dots.
+        sand.HideOutline();
+        sand.DrawOutline(land, 0.5f, false);
+        sand.DrawOutline(land, 0.5f, false);
+        Assert.Equal(2 * dots, Children(sand, "Outline").Count(p => p.gameObject.activeSelf));
     }
 
     [Fact]
@@ -139,7 +148,10 @@ public class ScriptTests
         Assert.True(collider.sharedMesh.vertices[1] == new Vector3(0f, 1f, 0f));
 
         bone.position = new Vector3(0f, 0f, 2f);
+        Mesh replaced = collider.sharedMesh;
         helper.UpdateCashedCollisionMesh(body);
         Assert.True(collider.sharedMesh.vertices[0] == new Vector3(1f, 0f, 2f));
+        PlayerLoop.RunFrame();
+        Assert.False(replaced);
     }
 }
