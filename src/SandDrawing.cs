@@ -54,7 +54,6 @@ public class SandDrawing : UnityEngine.MonoBehaviour
 
     public void DrawOutline(System.Collections.Generic.List<System.Collections.Generic.List<UnityEngine.Vector3>> vertexes, float dist, bool hide)
     {
-        UnityEngine.Color c = new UnityEngine.Color(1f, 1f, 1f, 1f);
         float r = 0.03f;
         UnityEngine.Vector3 pos = UnityEngine.Vector3.zero;
         int limit = 40;
@@ -77,7 +76,7 @@ public class SandDrawing : UnityEngine.MonoBehaviour
                 // 0.53 get a dot.
                 if (curDist < dist + r && curDist > dist - r)
                 {
-                    AddPoint(pos, c, "Outline");
+                    AddPoint(pos, UnityEngine.Color.white, "Outline");
                 }
             }
         }

@@ -55,8 +55,8 @@ public class SwipeControll : MonoBehaviour
     {
 		_swipeFlares.Add (swipeFlare);
 		for (int i=0; i<_flaresCount-1; i++) {
-			GameObject newFlare = Instantiate (swipeFlare) as GameObject;
-			newFlare.transform.localScale = Vector3.one * (1 - (float)i / (float)_flaresCount);
+			GameObject newFlare = Instantiate (swipeFlare);
+			newFlare.transform.localScale = Vector3.one * (1 - (float)i / _flaresCount);
 			newFlare.transform.SetParent( swipeFlare.transform.parent);
 			// Clones go in front with shrinking scale, so index 0 is the smallest (1 - 18/20 =
 			// 0.1) and the original flare stays last.
@@ -72,10 +72,9 @@ public class SwipeControll : MonoBehaviour
         if (_type == Type.Horizontal)
         {
             float dist = Screen.height / 10f;
-            Vector3 pos = _swipeStart;
             // The swipe turns Diagonal when that flare sits more than a tenth of screen height
             // above the start.
-            if (_swipeFlares[Math.Min(_dirIndex, _lastFlareIdx)].transform.position.y - pos.y > dist)
+            if (_swipeFlares[Math.Min(_dirIndex, _lastFlareIdx)].transform.position.y - _swipeStart.y > dist)
             {
                 _type = Type.Diagonal;
                 // Later callbacks measure from the turning point.
