@@ -25,7 +25,7 @@ public class SandDrawing : UnityEngine.MonoBehaviour
     /// Pool of deactivated outline dots. HideWithName fills it and AddPoint takes from its front
     /// before instantiating a new dot.
     /// </summary>
-    private System.Collections.Generic.List<UnityEngine.GameObject> pointsHash = new System.Collections.Generic.List<UnityEngine.GameObject>();
+    private System.Collections.Generic.List<UnityEngine.GameObject> pointsPool = new System.Collections.Generic.List<UnityEngine.GameObject>();
     private RangeFlare _windFlare;
     private RangeFlare _rangeFlare;
 
@@ -108,7 +108,7 @@ public class SandDrawing : UnityEngine.MonoBehaviour
             if (transform.GetChild(i).name == pointName && transform.GetChild(i).gameObject.activeSelf)
             {
                 transform.GetChild(i).gameObject.SetActive(false);
-                pointsHash.Add(transform.GetChild(i).gameObject);
+                pointsPool.Add(transform.GetChild(i).gameObject);
             }
         }
     }
@@ -169,63 +169,63 @@ public class SandDrawing : UnityEngine.MonoBehaviour
     public void DrawLine(UnityEngine.Vector3 fromVertex, UnityEngine.Vector3 toVertex, string lineName, UnityEngine.Color color)
     {
         UnityEngine.Vector3 pos = UnityEngine.Vector3.zero;
-        UnityEngine.Vector3 newPos = fromVertex;
-        UnityEngine.Vector3 newPos2 = fromVertex;
-        bool sandEdge = false;
+        UnityEngine.Vector3 pieceStart = fromVertex;
+        UnityEngine.Vector3 pieceEnd = fromVertex;
+        bool wasOnEdge = false;
         float distance = 0.05f;
         int count = (int)((toVertex - fromVertex).magnitude / distance);
         for (int i = 0; i < count; i++)
         {
             float p = (i + 0.5f) / count;
             pos = fromVertex * (1f - p) + toVertex * p;
-            bool isSand = _currentVertexes != null && Utils.IsOnEdge(pos, _currentVertexes);
-            if (_currentVertexes == null || (i != 0 && sandEdge != isSand) || i == count - 1)
+            bool onEdge = _currentVertexes != null && Utils.IsOnEdge(pos, _currentVertexes);
+            if (_currentVertexes == null || (i != 0 && wasOnEdge != onEdge) || i == count - 1)
             {
-                newPos2 = i == count - 1 ? toVertex : pos;
+                pieceEnd = i == count - 1 ? toVertex : pos;
 
-                UnityEngine.GameObject p1 = UnityEngine.Object.Instantiate(pointPrefab);
-                p1.transform.parent = transform;
-                p1.name = lineName;
+                UnityEngine.GameObject piece = UnityEngine.Object.Instantiate(pointPrefab);
+                piece.transform.parent = transform;
+                piece.name = lineName;
                 if (color == UnityEngine.Color.clear)
                 {
-                    p1.GetComponent<UnityEngine.SpriteRenderer>().color = Utils.IsOnEdge((newPos + newPos2) / 2f, _currentVertexes) ? _currentEdgeColor : _currentColor;
+                    piece.GetComponent<UnityEngine.SpriteRenderer>().color = Utils.IsOnEdge((pieceStart + pieceEnd) / 2f, _currentVertexes) ? _currentEdgeColor : _currentColor;
                 }
                 else
                 {
-                    p1.GetComponent<UnityEngine.SpriteRenderer>().color = color;
+                    piece.GetComponent<UnityEngine.SpriteRenderer>().color = color;
                 }
-                p1.transform.position = (newPos + newPos2) / 2f;
+                piece.transform.position = (pieceStart + pieceEnd) / 2f;
                 // Length is scaled by 50 along local x with a fixed thickness of 2.5.
-                p1.transform.localScale = new UnityEngine.Vector3((newPos - newPos2).magnitude * 50f, 2.5f, 2.5f);
+                piece.transform.localScale = new UnityEngine.Vector3((pieceStart - pieceEnd).magnitude * 50f, 2.5f, 2.5f);
 
                 if (_currentVertexes == null)
                 {
                     // With no polygon set stored, each segment is turned to face the origin.
-                    p1.transform.LookAt(UnityEngine.Vector3.zero);
+                    piece.transform.LookAt(UnityEngine.Vector3.zero);
                 }
                 else
                 {
                     // Turns the segment about its forward axis by the slope angle atan(dz/dx)
                     // converted to degrees.
-                    p1.transform.Rotate(UnityEngine.Vector3.forward, UnityEngine.Mathf.Atan((newPos - newPos2).z / (newPos - newPos2).x) * 180f / UnityEngine.Mathf.PI);
+                    piece.transform.Rotate(UnityEngine.Vector3.forward, UnityEngine.Mathf.Atan((pieceStart - pieceEnd).z / (pieceStart - pieceEnd).x) * 180f / UnityEngine.Mathf.PI);
                 }
 
                 // The next piece starts where this one ended, so consecutive pieces join.
-                newPos = newPos2;
+                pieceStart = pieceEnd;
             }
 
-            sandEdge = isSand;
+            wasOnEdge = onEdge;
         }
     }
 
     private void AddPoint(UnityEngine.Vector3 pos, UnityEngine.Color color, string pointName)
     {
         // Pooled dots are reused before any new one is instantiated.
-        UnityEngine.GameObject p = pointsHash.Count > 0 ? pointsHash[0] : UnityEngine.Object.Instantiate(pointPrefab);
-        if (pointsHash.Count > 0)
+        UnityEngine.GameObject p = pointsPool.Count > 0 ? pointsPool[0] : UnityEngine.Object.Instantiate(pointPrefab);
+        if (pointsPool.Count > 0)
         {
             p.SetActive(true);
-            pointsHash.RemoveAt(0);
+            pointsPool.RemoveAt(0);
         }
 
         p.transform.parent = transform;

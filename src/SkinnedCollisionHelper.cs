@@ -122,26 +122,26 @@ public class SkinnedCollisionHelper
         Mesh collisionMesh = new Mesh();
 
         // Starts from zero so the weighted world positions can be summed per vertex.
-        Vector3[] newVertexWeights = new Vector3[skinnedMeshRenderer.sharedMesh.vertices.Length];
+        Vector3[] newVertices = new Vector3[skinnedMeshRenderer.sharedMesh.vertices.Length];
         foreach (CWeightList nw in nodeWeights)
         {
             foreach (CVertexWeight vw in nw.weights)
             {
                 // Linear blend: a vertex weighted 0.75 and 0.25 ends up at 0.75 * A + 0.25 * B,
                 // where A and B are its positions carried by each bone.
-                newVertexWeights[vw.index] += nw.transform.localToWorldMatrix.MultiplyPoint3x4(vw.localPosition) * vw.weight;
+                newVertices[vw.index] += nw.transform.localToWorldMatrix.MultiplyPoint3x4(vw.localPosition) * vw.weight;
             }
         }
 
         // Transform world vetices to local
-        for (int i = 0; i < newVertexWeights.Length; i++)
+        for (int i = 0; i < newVertices.Length; i++)
         {
             // The collider mesh is in the object's local space, so the world positions are brought
             // back.
-            newVertexWeights[i] = gameObject.transform.InverseTransformPoint(newVertexWeights[i]);
+            newVertices[i] = gameObject.transform.InverseTransformPoint(newVertices[i]);
         }
 
-        collisionMesh.vertices = newVertexWeights;
+        collisionMesh.vertices = newVertices;
         collisionMesh.uv = skinnedMeshRenderer.sharedMesh.uv;
         collisionMesh.triangles = skinnedMeshRenderer.sharedMesh.triangles;
         collisionMesh.RecalculateBounds();
